@@ -214,7 +214,9 @@ public class ShopManager : MonoBehaviour
 		}
 		PlayerPrefs.SetString("Unlockables", string.Join(",", GlobalVariables.unlockables));
 		PlayerPrefs.SetString("svealatke", "dabome");
+		GlobalVariables.allItemsOwned = true;
 		PlayerPrefs.SetString("citavaigra", "braobate");
+		GlobalVariables.fullGameOwned = true;
 		removeAdsPriceHolder.transform.GetChild(1).gameObject.SetActive(true);
 		removeAdsPriceHolder.transform.GetChild(0).gameObject.SetActive(false);
 		allLevelsPriceHolder.transform.GetChild(1).gameObject.SetActive(true);
