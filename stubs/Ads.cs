@@ -34,7 +34,7 @@ public class ZenvirixCMS
     }
 }
 
-/// <summary>The holder of a native ad, shown while it is visible on screen.</summary>
+/// <summary>The holder of a native ad. With no ad network, its visibility checks just show the holder again.</summary>
 public class FacebookNativeAdMask : MonoBehaviour
 {
     public void StopCheckingVisibility()

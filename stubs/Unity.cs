@@ -95,14 +95,13 @@ namespace UnityEngine
             bool received = false;
             foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
             {
-                MethodInfo method = script.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                MethodInfo method = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(m => m.Name == methodName);
                 if (method == null)
                     continue;
                 received = true;
                 ParameterInfo[] parameters = method.GetParameters();
-                object[] arguments = parameters.Length == 0 ? null
-                    : new[] { value is string text ? Convert.ChangeType(text, parameters[0].ParameterType, CultureInfo.InvariantCulture) : value };
-                SceneManager.Safely(() => method.Invoke(script, arguments));
+                SceneManager.Safely(() => method.Invoke(script, parameters.Length == 0 ? null
+                    : new[] { value is string text ? Convert.ChangeType(text, parameters[0].ParameterType, CultureInfo.InvariantCulture) : value }));
             }
             if (!received)
                 Debug.Log("SendMessage " + methodName + " has no receiver on " + name + "!");
