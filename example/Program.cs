@@ -35,7 +35,7 @@ public static class Program
 	public static void Command(string line)
 	{
 		string[] words = line.Trim().Split(' ', 3);
-		GameObject target = GameObject.Find(words[0]);
+		GameObject target = GameObject.Find(words.Length == 2 && words[0] == "show" ? words[1] : words[0]);
 		if (words[0] == "")
 			return;
 		if (words.Length == 2 && words[0] == "wait" && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
@@ -50,10 +50,10 @@ public static class Program
 		}
 		else if (words.Length == 2 && words[0] == "show")
 		{
-			if (GameObject.Find(words[1]) == null)
+			if (target == null)
 				Console.WriteLine("No active object " + words[1]);
 			else
-				Show(GameObject.Find(words[1]).transform, "");
+				Show(target.transform, "");
 		}
 		else if (target != null && words.Length > 1)
 			target.SendMessage(words[1], words.Length > 2 ? words[2] : null);

@@ -95,7 +95,7 @@ namespace UnityEngine
             bool received = false;
             foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
             {
-                MethodInfo method = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(m => m.Name == methodName);
+                MethodInfo method = SceneManager.Method(script, methodName);
                 if (method == null)
                     continue;
                 received = true;
@@ -172,8 +172,7 @@ namespace UnityEngine
 
         public void StartCoroutine(string methodName)
         {
-            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            StartCoroutine((IEnumerator)method.Invoke(this, null));
+            StartCoroutine((IEnumerator)SceneManager.Method(this, methodName).Invoke(this, null));
         }
     }
 
@@ -423,9 +422,15 @@ namespace UnityEngine.SceneManagement
 
         private static void Call(MonoBehaviour script, string methodName, params object[] arguments)
         {
-            MethodInfo method = script.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            MethodInfo method = Method(script, methodName);
             if (method != null)
                 Safely(() => method.Invoke(script, method.GetParameters().Length == 0 ? null : arguments));
+        }
+
+        /// <summary>A script's method of that name, private ones too; the first where it is overloaded.</summary>
+        internal static MethodInfo Method(MonoBehaviour script, string methodName)
+        {
+            return script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(m => m.Name == methodName);
         }
 
         /// <summary>As the engine does, an exception in a script is printed and the game goes on.</summary>

@@ -24,21 +24,23 @@ public abstract class GameTest
 			field.SetValue(null, value is Array array ? array.Clone() : value);
 		ZenvirixCMS.Instance.adLoaded = false;
 		PlayerPrefs.DeleteAll();
-		Run();
+		Capture(Program.Start);
 	}
 
-	/// <summary>The example's commands, a line each (no lines: a new start); returns what was printed.</summary>
+	/// <summary>The example's commands, a line each; returns what was printed.</summary>
 	protected static string Run(params string[] lines)
+	{
+		return Capture(() => Array.ForEach(lines, Program.Command));
+	}
+
+	static string Capture(Action action)
 	{
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
 		try
 		{
-			if (lines.Length == 0)
-				Program.Start();
-			foreach (string line in lines)
-				Program.Command(line);
+			action();
 		}
 		finally
 		{
