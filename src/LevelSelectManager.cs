@@ -64,10 +64,11 @@ public class LevelSelectManager : MonoBehaviour
                 homeButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(homeButton.GetComponent<RectTransform>().anchoredPosition.x, -100f);
                 soundButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(soundButton.GetComponent<RectTransform>().anchoredPosition.x, -100f);
                 // DestroyImmediate removes only the FacebookNativeAdMask components, not their
-                // GameObjects. The array keeps the destroyed references, so a later HideNativeAds
-                // or ShowNativeAds call would touch destroyed components.
+                // GameObjects. The array is then emptied, so a later HideNativeAds or ShowNativeAds
+                // call touches no destroyed component.
                 foreach (FacebookNativeAdMask currentAdHolder in nativeAdHolders)                              
                     DestroyImmediate(currentAdHolder);
+                nativeAdHolders = new FacebookNativeAdMask[0];
             }        
         }
 

@@ -31,6 +31,7 @@ namespace UnityEngine
         {
             Component component = (Component)target;
             component.gameObject.components.Remove(component);
+            component.gameObject = null; // as in the engine, a destroyed component no longer reaches its object
         }
     }
 
