@@ -6,7 +6,7 @@ using UnityEngine;
 public class Menu : MonoBehaviour
 {
     
-    private Animator _animtor;
+    private Animator _animator;
     
     /// <summary>
     /// The Animator parameter is the only store, so the getter reflects whatever the animation
@@ -16,17 +16,17 @@ public class Menu : MonoBehaviour
     {
         get
         {
-            return _animtor.GetBool("IsOpen");
+            return _animator.GetBool("IsOpen");
         }
         set
         {
-            _animtor.SetBool("IsOpen", value);
+            _animator.SetBool("IsOpen", value);
         }
     }
    
     public void Awake()
     {
-       _animtor = GetComponent<Animator>();
+       _animator = GetComponent<Animator>();
         
         RectTransform rectTransform = GetComponent<RectTransform>();
 
