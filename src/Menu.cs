@@ -42,11 +42,11 @@ public class Menu : MonoBehaviour
 
     public void DisableObject(string gameObjectName)
     {
-        GameObject aux = GameObject.Find(gameObjectName);
+        GameObject foundObject = GameObject.Find(gameObjectName);
 
         // Only an active object can be found by GameObject.Find, so an inactive or missing name
         // does nothing.
-        if (aux != null && aux.activeSelf)
-            aux.SetActive(false);
+        if (foundObject != null && foundObject.activeSelf)
+            foundObject.SetActive(false);
     }
 }
