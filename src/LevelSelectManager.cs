@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Character selection screen. listOfLevels, characterPositions and GlobalVariables.characterLocks
-/// are all indexed by character index, and the shown code reads indices 0 to 8, so each list needs
+/// are all indexed by character index, and the code reads indices 0 to 8, so each list needs
 /// at least nine entries in the same order.
 /// </summary>
 public class LevelSelectManager : MonoBehaviour
